@@ -97,7 +97,7 @@ namespace TabsApp.Fragments
             // Both fields must have non-space text, otherwise no request is sent.
             if (!(string.IsNullOrWhiteSpace(userName) || string.IsNullOrWhiteSpace(password)))
             {
-                string uri = "https://www.tradeportal.example/api-login";
+                string uri = (System.Environment.GetEnvironmentVariable("TRADEPORTAL_URL") ?? "https://www.tradeportal.example") + "/api-login";
                 try
                 {
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
