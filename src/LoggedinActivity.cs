@@ -46,7 +46,7 @@ namespace TabsApp
             bottomNavigation = FindViewById<BottomNavigationView>(Resource.Id.bottomNavigation);
             // Must run before the items are used; it rewrites the inner menu view through
             // reflection.
-            RemoveShiftMode(bottomNavigation);
+            bottomNavigation.SetShiftMode(false, false);
             bottomNavigation.NavigationItemSelected += BottomNavigation_NavigationItemSelected;
 
             myFragReports = Frag_Loggedin_Reports.NewInstance();

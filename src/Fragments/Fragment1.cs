@@ -74,7 +74,7 @@ namespace TabsApp.Fragments
         private void btRegister_Click(object sender, EventArgs e)
         {
             // Switches to the register tab by selecting it on the main navigation bar.
-            MainActivity.bottomNavigation.SelectedItemId = Resource.Id.nav_register;
+            MainActivity.bottomNavigation.SelectedItemId = Resource.Id.menu_grave;
         }
 
         private void btForgot_Click(object sender, System.EventArgs e)

@@ -51,11 +51,7 @@ namespace TabsApp.Fragments
         public class MyWebViewClient : WebViewClient
         {
             Context context;
-            /// <summary>
-            /// This client reloads with apptype=ios, not the android value the fragment itself
-            /// uses.
-            /// </summary>
-            string baseurl = "https://www.tradeportal.example/news?apptype=ios";
+            string baseurl = "https://www.tradeportal.example/news?apptype=android";
 
             public MyWebViewClient(Context context)
             {

@@ -35,7 +35,6 @@ namespace TabsApp
             public const int nav_news = 0x7f05000d;
             public const int nav_order = 0x7f05000e;
             public const int nav_profile = 0x7f05000f;
-            public const int nav_register = 0x7f050010;
             public const int nav_reports = 0x7f050011;
             public const int news_article_view = 0x7f050012;
             public const int news_view = 0x7f050013;
