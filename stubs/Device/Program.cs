@@ -48,6 +48,10 @@ namespace Device
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
+                if (line.Trim() == "")
+                {
+                    continue;
+                }
                 Console.WriteLine("> " + line);
                 Run(() => Act(line));
             }
@@ -70,6 +74,10 @@ namespace Device
             try
             {
                 action();
+            }
+            catch (NotOnScreen e)
+            {
+                Console.WriteLine("not on screen: " + e.Message);
             }
             catch (Exception e)
             {
@@ -95,19 +103,21 @@ namespace Device
                     Find<View>(rest).PerformClick();
                     break;
                 case "nav":
-                    Visible().OfType<BottomNavigationView>().First().SelectedItemId = ResourceTable.Id(rest);
+                    On(Visible().OfType<BottomNavigationView>().FirstOrDefault(), "bar").SelectedItemId = IdOf(rest);
                     break;
                 case "link":
-                    Visible().OfType<WebView>().First().Tap(rest);
+                    On(Visible().OfType<WebView>().FirstOrDefault(), "page").Tap(rest);
                     break;
                 case "swipe":
-                    Visible().OfType<SwipeRefreshLayout>().First().Pull();
+                    On(Visible().OfType<SwipeRefreshLayout>().FirstOrDefault(), "page to refresh").Pull();
                     break;
                 case "back":
                     ActivityThread.Back();
                     break;
                 case "press":
-                    ActivityThread.Dialogs.Last().Press(rest);
+                    var dialog = On(ActivityThread.Dialogs.LastOrDefault(), "dialog");
+                    On(dialog.Buttons.Select(b => b.Label).FirstOrDefault(b => b == rest), "button " + rest);
+                    dialog.Press(rest);
                     break;
                 case "push":
                     var parts = rest.Split('|', 3);
@@ -116,6 +126,7 @@ namespace Device
                     Service<FirebaseMessagingService>("com.google.firebase.MESSAGING_EVENT").OnMessageReceived(new RemoteMessage(notification, values));
                     break;
                 case "notification":
+                    On(NotificationManager.Posted.Select(p => p.Notification).LastOrDefault(), "notification");
                     NotificationManager.TapNewest();
                     break;
                 case "token":
@@ -139,9 +150,35 @@ namespace Device
 
         static T Find<T>(string id) where T : View
         {
-            int value = ResourceTable.Id(id);
-            return Visible().OfType<T>().FirstOrDefault(v => v.Id == value)
-                ?? throw new InvalidOperationException("no visible view " + id);
+            int value = IdOf(id);
+            return On(Visible().OfType<T>().FirstOrDefault(v => v.Id == value), id);
+        }
+
+        static int IdOf(string name)
+        {
+            try
+            {
+                return ResourceTable.Id(name);
+            }
+            catch (InvalidOperationException)
+            {
+                throw new NotOnScreen(name);
+            }
+        }
+
+        /// <summary>
+        /// What the user acts on must be there; a miss is the user's, not a crash of the app.
+        /// </summary>
+        static T On<T>(T found, string what) where T : class
+        {
+            return found ?? throw new NotOnScreen(what);
+        }
+
+        class NotOnScreen : Exception
+        {
+            public NotOnScreen(string what) : base(what)
+            {
+            }
         }
 
         /// <summary>
