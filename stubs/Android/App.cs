@@ -53,8 +53,8 @@ namespace Android.App
         View content;
         internal bool Resumed;
 
-        public Intent Intent { get; set; }
-        public bool IsFinishing { get; internal set; }
+        public Intent Intent { get; internal set; }
+        internal bool IsFinishing;
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         internal View ContentView => content;
 
@@ -161,7 +161,7 @@ namespace Android.App
         /// </summary>
         internal static void Start(Intent intent)
         {
-            if (intent.Component == null)
+            if (intent.Component == null && intent.Action == Intent.ActionView)
             {
                 Print("browser: " + intent.Data);
                 return;
@@ -317,8 +317,7 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
-        OneShot = 0x40000000,
-        UpdateCurrent = 0x08000000
+        OneShot = 0x40000000
     }
 
     public sealed class PendingIntent

@@ -17,8 +17,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        ClearTop = 0x04000000,
-        NewTask = 0x10000000
+        ClearTop = 0x04000000
     }
 
     public class Intent
@@ -45,8 +44,8 @@ namespace Android.Content
         }
 
         internal Type Component { get; }
-        public string Action { get; }
-        public Android.Net.Uri Data { get; private set; }
+        internal string Action { get; }
+        internal Android.Net.Uri Data { get; private set; }
 
         /// <summary>
         /// Null while no extra has been put, as on Android.
@@ -82,15 +81,12 @@ namespace Android.Content.PM
     public enum LaunchMode
     {
         Multiple,
-        SingleTop,
-        SingleTask,
-        SingleInstance
+        SingleTop
     }
 
     public enum ScreenOrientation
     {
         Unspecified = -1,
-        Landscape = 0,
         Portrait = 1
     }
 }

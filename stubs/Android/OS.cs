@@ -26,7 +26,7 @@ namespace Android.OS
             return values.TryGetValue(key, out var value) ? value : null;
         }
 
-        public void PutString(string key, string value)
+        internal void PutString(string key, string value)
         {
             values[key] = value;
         }
@@ -94,7 +94,7 @@ namespace Android.Graphics
     {
         readonly int argb;
 
-        public Color(int argb)
+        Color(int argb)
         {
             this.argb = argb;
         }

@@ -20,7 +20,7 @@ namespace Android.Support.V4.App
         public Bundle Arguments { get; set; }
         public FragmentActivity Activity { get; internal set; }
         public Context Context => Activity;
-        public Android.Views.View View { get; internal set; }
+        internal Android.Views.View View { get; set; }
         internal int ContainerId;
 
         public virtual void OnCreate(Bundle savedInstanceState)
@@ -225,10 +225,6 @@ namespace Android.Support.Design.Widget
         /// </summary>
         public int SelectedItemId
         {
-            get
-            {
-                return menuView.Items.First(i => i.IsChecked).ItemId;
-            }
             set
             {
                 var item = menuView.Items.FirstOrDefault(i => i.ItemId == value);

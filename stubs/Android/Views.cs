@@ -14,15 +14,13 @@ namespace Android.Views
     public enum ViewStates
     {
         Visible = 0,
-        Invisible = 4,
         Gone = 8
     }
 
     public enum LayerType
     {
-        None,
-        Software,
-        Hardware
+        None = 0,
+        Hardware = 2
     }
 
     public interface IMenuItem
@@ -38,9 +36,9 @@ namespace Android.Views
             Context = context;
         }
 
-        public Context Context { get; }
-        public int Id { get; set; }
-        public ViewStates Visibility { get; set; } = ViewStates.Visible;
+        internal Context Context { get; }
+        internal int Id { get; set; }
+        internal ViewStates Visibility { get; set; } = ViewStates.Visible;
 
         public event EventHandler Click;
 
@@ -91,12 +89,12 @@ namespace Android.Views
             return index < children.Count ? children[index] : null;
         }
 
-        public void AddView(View child)
+        internal void AddView(View child)
         {
             children.Add(child);
         }
 
-        public void RemoveView(View view)
+        internal void RemoveView(View view)
         {
             children.Remove(view);
         }
@@ -195,8 +193,7 @@ namespace Android.Widget
 
     public enum ToastLength
     {
-        Short,
-        Long
+        Long = 1
     }
 
     /// <summary>

@@ -44,7 +44,7 @@ namespace Android.Webkit
         {
         }
 
-        public string Url { get; private set; }
+        internal string Url { get; private set; }
         public WebSettings Settings { get; } = new WebSettings();
 
         /// <summary>
