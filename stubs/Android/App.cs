@@ -55,7 +55,7 @@ namespace Android.App
 
         public Intent Intent { get; internal set; }
         internal bool IsFinishing;
-        public LayoutInflater LayoutInflater => new LayoutInflater(this);
+        internal LayoutInflater LayoutInflater => new LayoutInflater(this);
         internal View ContentView => content;
 
         protected virtual void OnCreate(Bundle savedInstanceState)
