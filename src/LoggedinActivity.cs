@@ -49,16 +49,20 @@ namespace TabsApp
             bottomNavigation.SetShiftMode(false, false);
             bottomNavigation.NavigationItemSelected += BottomNavigation_NavigationItemSelected;
 
-            myFragReports = Frag_Loggedin_Reports.NewInstance();
-            myFragOrder = Frag_Loggedin_Order.NewInstance();
-            myFragNews = Frag_Loggedin_News.NewInstance();
-            myFragProfile = Frag_Loggedin_Profile.NewInstance();
+            // A recreated activity gets its tabs back from the fragment manager, under their tags.
+            myFragReports = (Frag_Loggedin_Reports)SupportFragmentManager.FindFragmentByTag("1") ?? Frag_Loggedin_Reports.NewInstance();
+            myFragOrder = (Frag_Loggedin_Order)SupportFragmentManager.FindFragmentByTag("2") ?? Frag_Loggedin_Order.NewInstance();
+            myFragNews = (Frag_Loggedin_News)SupportFragmentManager.FindFragmentByTag("3") ?? Frag_Loggedin_News.NewInstance();
+            myFragProfile = (Frag_Loggedin_Profile)SupportFragmentManager.FindFragmentByTag("4") ?? Frag_Loggedin_Profile.NewInstance();
 
             //Load all fragment first
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragReports, "1").Commit();
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragProfile, "4").Commit();
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragNews, "3").Commit();
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragOrder, "2").Commit();
+            if (savedInstanceState == null)
+            {
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragReports, "1").Commit();
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragProfile, "4").Commit();
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragNews, "3").Commit();
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.LoggedinframeLayout, myFragOrder, "2").Commit();
+            }
 
             // Every fragment starts visible after being added, so the reports tab must be selected
             // explicitly to hide the rest.

@@ -63,16 +63,20 @@ namespace TabsApp
             bottomNavigation = FindViewById<BottomNavigationView>(Resource.Id.BtmNavBar);
             bottomNavigation.NavigationItemSelected += BottomNavigation_NavigationItemSelected;
 
-            myFrag1 = Fragment1.NewInstance();
-            myFrag2 = Fragment2.NewInstance();
-            myFrag3 = Fragment3.NewInstance();
+            // A recreated activity gets its tabs back from the fragment manager, under their tags.
+            myFrag1 = (Fragment1)SupportFragmentManager.FindFragmentByTag("1") ?? Fragment1.NewInstance();
+            myFrag2 = (Fragment2)SupportFragmentManager.FindFragmentByTag("2") ?? Fragment2.NewInstance();
+            myFrag3 = (Fragment3)SupportFragmentManager.FindFragmentByTag("3") ?? Fragment3.NewInstance();
 
 
             // All three tabs are added once and then only shown or hidden, so each keeps its state
             // while another tab is selected. The tags "1", "3", "2" are fixed here.
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.fragmentContainer, myFrag1, "1").Commit();
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.fragmentContainer, myFrag3, "3").Commit();
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.fragmentContainer, myFrag2, "2").Commit();
+            if (savedInstanceState == null)
+            {
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.fragmentContainer, myFrag1, "1").Commit();
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.fragmentContainer, myFrag3, "3").Commit();
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.fragmentContainer, myFrag2, "2").Commit();
+            }
 
 
             // Manually displaying the first fragment - one time only

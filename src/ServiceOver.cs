@@ -33,9 +33,9 @@ namespace TabsApp
         const string TAG = "MyFirebaseMsgService";
         public override void OnMessageReceived(RemoteMessage message)
         {
-            // Data-only messages have no notification part, so GetNotification() gives null here
-            // and the call throws.
-            SendNotification(message.GetNotification().Body,message.GetNotification().Title,message.Data);
+            // Data-only messages have no notification part, so GetNotification() gives null and
+            // the notification is shown without a title or text.
+            SendNotification(message.GetNotification()?.Body,message.GetNotification()?.Title,message.Data);
         }
         void SendNotification(string messageBody,string messageTitle, IDictionary<string,string> NotificationInfo)
         {

@@ -70,7 +70,7 @@ namespace TabsApp
                     // Tells the article screen to route by login state on back, since the splash
                     // is gone from history.
                     NewsArticleActivity.isNotification = true;
-                    NewsArticleActivity.baseurl = url+"?apptype=android";
+                    NewsArticleActivity.baseurl = url + (url.Contains("?") ? "&" : "?") + "apptype=android";
                     StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(NewsArticleActivity)));
                 }
             } else {

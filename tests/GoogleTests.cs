@@ -26,7 +26,7 @@ namespace TabsApp.Tests
         [Fact]
         public void APushOpensItsArticleAndBackRoutesSignedOut()
         {
-            var steps = Phone.Run(Phone.NewData(), "push Old|Gone\n" + Article + Elsewhere + "notification\n");
+            var steps = Phone.Run(Phone.NewData(), "push Old|Gone\n" + Article + Elsewhere + "notification\npush ||url=https://www.tradeportal.example/news/8\nnotification\n");
 
             Assert.StartsWith("notification 0: News | A new article\n", steps[2]);
             Assert.Contains("started: NewsArticleActivity\nscreen: NewsArticleActivity\npage news_article_view: https://www.tradeportal.example/news/7?apptype=android\n", steps[3]);
@@ -34,6 +34,8 @@ namespace TabsApp.Tests
             Assert.DoesNotContain("NewsArticleActivity", steps[6]);
             Assert.Contains("finished: SplashActivity\nstarted: MainActivity\n", steps[6]);
             Assert.StartsWith("not on screen: notification\n", steps[7]);
+            Assert.StartsWith("notification 0:  | \n", steps[8]);
+            Assert.Contains("page news_article_view: https://www.tradeportal.example/news/8?apptype=android\n", steps[9]);
         }
 
         [Fact]

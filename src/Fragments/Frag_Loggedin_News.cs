@@ -119,14 +119,14 @@ namespace TabsApp.Fragments
                 if (data.EndsWith("/account", false, new System.Globalization.CultureInfo("en-US")))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
 
                 // Article links open in their own activity; the target URL is handed over through
                 // a static field, which must be set before the activity starts.
                 if (data.Contains("/news/"))
                 {
-                    NewsArticleActivity.baseurl = data + "?apptype=android";
+                    NewsArticleActivity.baseurl = data + (data.Contains("?") ? "&" : "?") + "apptype=android";
                     context.StartActivity(new Intent(Android.App.Application.Context, typeof(NewsArticleActivity)));
                     return true;
                 }
@@ -136,7 +136,7 @@ namespace TabsApp.Fragments
                 if (data.Contains("applink=1"))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
                 if (data.Contains("applink=0"))
                 {

@@ -108,7 +108,7 @@ namespace TabsApp.Fragments
                     if (data.EndsWith("/account", false, new System.Globalization.CultureInfo("en-US")))
                     {
                         view.LoadUrl(baseurl);
-                        return false;
+                        return true;
                     }
                 // Checkout pages are loaded in this same view so the order flow stays in the app.
                 if (data.Contains("/checkout"))
@@ -121,13 +121,13 @@ namespace TabsApp.Fragments
                 if (data.Contains("/account"))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
 
                 if (data.Contains("applink=1"))
                 {
                         view.LoadUrl(baseurl);
-                        return false;
+                        return true;
                     }
                     if (data.Contains("applink=0"))
                     {

@@ -106,7 +106,7 @@ namespace TabsApp.Fragments
                 if (data.EndsWith("/account", false, new System.Globalization.CultureInfo("en-US")))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
 
                 // Clears every stored sign-in value before going back to MainActivity, so the next
@@ -125,13 +125,13 @@ namespace TabsApp.Fragments
                 if (data.Contains("/account"))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
 
                 if (data.Contains("applink=1"))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
                 if (data.Contains("applink=0"))
                 {

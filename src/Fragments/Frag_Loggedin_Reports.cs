@@ -101,7 +101,7 @@ namespace TabsApp.Fragments
                 if (data.EndsWith("/account", false, new System.Globalization.CultureInfo("en-US")))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
 
                 // The trailing-slash form needs its own check because EndsWith("/account") does
@@ -109,13 +109,13 @@ namespace TabsApp.Fragments
                 if (data.EndsWith("/account/", false, new System.Globalization.CultureInfo("en-US")))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
                
                 if (data.Contains("applink=1"))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
                 if (data.Contains("applink=0"))
                 {

@@ -54,12 +54,12 @@ namespace TabsApp.Fragments
             return view;
         }
 
-        private void btLogin_Click(object sender, EventArgs e)
+        private async void btLogin_Click(object sender, EventArgs e)
         {
             string strError = "";
-            // The request runs on the UI thread, so the screen stays blocked until the server
-            // answers or fails.
-            if (FnLogin(tvUsername.Text, tvPassword.Text, out strError))
+            string userName = tvUsername.Text, password = tvPassword.Text;
+            // The request runs off the UI thread; the answer is handled back on it.
+            if (await System.Threading.Tasks.Task.Run(() => FnLogin(userName, password, out strError)))
             {
                 Console.WriteLine(@"You logged in!");
                 StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(LoggedinActivity)));

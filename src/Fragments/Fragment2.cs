@@ -71,7 +71,7 @@ namespace TabsApp.Fragments
                 else if (url.Contains("applink=1"))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
                 else if (url.Contains("applink=0"))
                 {

@@ -65,20 +65,20 @@ namespace TabsApp.Fragments
                 if (url.EndsWith("/account", false, new CultureInfo("en-US")))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
                 else if (url.Contains("/news/"))
                 {
                     // Article links open in their own activity through its static url field; true
                     // stops this WebView from loading them.
-                    NewsArticleActivity.baseurl = url + "?apptype=android";
+                    NewsArticleActivity.baseurl = url + (url.Contains("?") ? "&" : "?") + "apptype=android";
                     context.StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(NewsArticleActivity)));
                     return true;
                 }
                 else if (url.Contains("applink=1"))
                 {
                     view.LoadUrl(baseurl);
-                    return false;
+                    return true;
                 }
                 else if (url.Contains("applink=0"))
                 {

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -139,19 +140,70 @@ namespace Android.App
             Console.WriteLine(line);
         }
 
+        static int operations;
+
+        /// <summary>
+        /// The main thread's context: an await on it goes on as a posted message, and an async
+        /// method started on it keeps the loop waiting until it ends.
+        /// </summary>
+        internal static readonly SynchronizationContext Looper = new MainLooper();
+
         internal static void Post(Action message)
         {
-            messages.Enqueue(message);
+            lock (messages)
+            {
+                messages.Enqueue(message);
+                Monitor.Pulse(messages);
+            }
         }
 
         /// <summary>
-        /// Runs every posted message, those posted while it runs too.
+        /// Runs every posted message, those posted while it runs too, and waits for those that
+        /// work started on other threads will post.
         /// </summary>
         internal static void Loop()
         {
-            while (messages.Count > 0)
+            while (true)
             {
-                messages.Dequeue()();
+                Action message;
+                lock (messages)
+                {
+                    while (messages.Count == 0 && operations > 0)
+                    {
+                        Monitor.Wait(messages);
+                    }
+                    if (messages.Count == 0)
+                    {
+                        return;
+                    }
+                    message = messages.Dequeue();
+                }
+                message();
+            }
+        }
+
+        sealed class MainLooper : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                ActivityThread.Post(() => d(state));
+            }
+
+            public override void OperationStarted()
+            {
+                lock (messages)
+                {
+                    operations++;
+                }
+            }
+
+            public override void OperationCompleted()
+            {
+                lock (messages)
+                {
+                    operations--;
+                    Monitor.Pulse(messages);
+                }
             }
         }
 

@@ -22,6 +22,7 @@ namespace Android.Support.V4.App
         public Context Context => Activity;
         internal Android.Views.View View { get; set; }
         internal int ContainerId;
+        internal string Tag;
 
         public virtual void OnCreate(Bundle savedInstanceState)
         {
@@ -88,6 +89,15 @@ namespace Android.Support.V4.App
         }
 
         /// <summary>
+        /// The added fragment with the tag, or null; an activity here is never recreated, so only
+        /// fragments that it added itself are found.
+        /// </summary>
+        public Fragment FindFragmentByTag(string tag)
+        {
+            return Added.FirstOrDefault(f => f.Tag == tag);
+        }
+
+        /// <summary>
         /// Transactions here are never added to the back stack, so there is nothing to pop.
         /// </summary>
         public void PopBackStack()
@@ -111,6 +121,7 @@ namespace Android.Support.V4.App
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag)
         {
             steps.Add(() => Attach(containerViewId, fragment));
+            fragment.Tag = tag;
             return this;
         }
 

@@ -38,7 +38,6 @@ namespace Android.Webkit
     {
         WebViewClient client;
         string loading;
-        int loads;
 
         public WebView(Context context) : base(context)
         {
@@ -59,7 +58,6 @@ namespace Android.Webkit
                 ActivityThread.Post(FinishLoad);
             }
             loading = url;
-            loads++;
         }
 
         void FinishLoad()
@@ -87,14 +85,13 @@ namespace Android.Webkit
         }
 
         /// <summary>
-        /// The user taps a link: the client may take it; when it does not and loaded nothing
-        /// itself, the view loads the link.
+        /// The user taps a link: the client may take it; when it does not, the view goes on to load
+        /// the link, in place of any load the client started.
         /// </summary>
         internal void Tap(string url)
         {
-            int before = loads;
             bool taken = client != null && client.ShouldOverrideUrlLoading(this, new Request(Android.Net.Uri.Parse(url)));
-            if (!taken && loads == before)
+            if (!taken)
             {
                 LoadUrl(url);
             }

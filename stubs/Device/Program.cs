@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Android.App;
 using Android.Gms.Common;
 using Android.Runtime;
@@ -37,6 +38,7 @@ namespace Device
                     GoogleApiAvailability.Answer = int.Parse(args[i + 1]);
                 }
             }
+            SynchronizationContext.SetSynchronizationContext(ActivityThread.Looper);
             ActivityThread.DataDir = Directory.CreateDirectory(data).FullName;
             app = Assembly.Load("TabsApp");
             ResourceTable.App = app;
@@ -122,7 +124,8 @@ namespace Device
                 case "push":
                     var parts = rest.Split('|', 3);
                     var values = parts.Length > 2 && parts[2] != "" ? parts[2].Split(';').Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "") : new Dictionary<string, string>();
-                    var notification = new RemoteMessage.Notification(parts[0], parts.Length > 1 ? parts[1] : "");
+                    string body = parts.Length > 1 ? parts[1] : "";
+                    var notification = parts[0] == "" && body == "" ? null : new RemoteMessage.Notification(parts[0], body);
                     Service<FirebaseMessagingService>("com.google.firebase.MESSAGING_EVENT").OnMessageReceived(new RemoteMessage(notification, values));
                     break;
                 case "notification":
