@@ -17,7 +17,7 @@ namespace TabsApp.Fragments
     public class Frag_Loggedin_Order : Android.Support.V4.App.Fragment
     {
         
-        WebView news_view;
+        WebView order_view;
         /// <summary>
         /// The user id is read once, when the fragment is created, so a fragment made before
         /// sign-in keeps an empty api-login value.
@@ -41,18 +41,18 @@ namespace TabsApp.Fragments
             base.OnCreateView(inflater, container, savedInstanceState);
             var view = inflater.Inflate(Resource.Layout.Frag_Order, null);
 
-            news_view = view.FindViewById<WebView>(Resource.Id.order_view);
+            order_view = view.FindViewById<WebView>(Resource.Id.order_view);
 
             if (MainActivity.order_view_Bundle == null)
             {
-                news_view.LoadUrl(baseurl);
+                order_view.LoadUrl(baseurl);
                 
             }
-            else { news_view.RestoreState(MainActivity.order_view_Bundle); }
+            else { order_view.RestoreState(MainActivity.order_view_Bundle); }
 
-            news_view.SetWebViewClient(new MyWebViewClient(Context));
-            news_view.Settings.JavaScriptEnabled = true;
-            news_view.SetLayerType(Android.Views.LayerType.Hardware, null);
+            order_view.SetWebViewClient(new MyWebViewClient(Context));
+            order_view.Settings.JavaScriptEnabled = true;
+            order_view.SetLayerType(Android.Views.LayerType.Hardware, null);
 
             swipe = (SwipeRefreshLayout)view.FindViewById(Resource.Id.swipe_refresh_layout);
             swipe.Refresh += HandleRefresh;
@@ -64,7 +64,7 @@ namespace TabsApp.Fragments
         /// </summary>
         private void HandleRefresh(object sender, EventArgs e)
         {
-            news_view.LoadUrl(baseurl);
+            order_view.LoadUrl(baseurl);
             swipe.Refreshing = false;
         }
 
@@ -72,7 +72,7 @@ namespace TabsApp.Fragments
         {
             base.OnPause();
             MainActivity.order_view_Bundle = new Bundle();
-            news_view.SaveState(MainActivity.order_view_Bundle);
+            order_view.SaveState(MainActivity.order_view_Bundle);
         }
 
         
