@@ -34,8 +34,7 @@ namespace TabsApp.Fragments
 
         public static Frag_Loggedin_News NewInstance()
         {
-            var frag4 = new Frag_Loggedin_News { Arguments = new Bundle() };
-            return frag4;
+            return new Frag_Loggedin_News { Arguments = new Bundle() };
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

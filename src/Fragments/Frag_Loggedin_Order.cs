@@ -32,8 +32,7 @@ namespace TabsApp.Fragments
 
         public static Frag_Loggedin_Order NewInstance()
         {
-            var frag7 = new Frag_Loggedin_Order { Arguments = new Bundle() };
-            return frag7;
+            return new Frag_Loggedin_Order { Arguments = new Bundle() };
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -33,8 +33,7 @@ namespace TabsApp.Fragments
 
         public static Frag_Loggedin_Profile NewInstance()
         {
-            var frag_Loggedin_Profile = new Frag_Loggedin_Profile { Arguments = new Bundle() };
-            return frag_Loggedin_Profile;
+            return new Frag_Loggedin_Profile { Arguments = new Bundle() };
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

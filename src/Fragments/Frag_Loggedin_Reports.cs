@@ -28,8 +28,7 @@ namespace TabsApp.Fragments
 
         public static Frag_Loggedin_Reports NewInstance()
         {
-            var frag_Loggedin_Reports = new Frag_Loggedin_Reports { Arguments = new Bundle() };
-            return frag_Loggedin_Reports;
+            return new Frag_Loggedin_Reports { Arguments = new Bundle() };
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

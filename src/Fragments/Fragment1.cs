@@ -35,8 +35,7 @@ namespace TabsApp.Fragments
 
         public static Fragment1 NewInstance()
         {
-            var fragment = new Fragment1 { Arguments = new Bundle() };
-            return fragment;
+            return new Fragment1 { Arguments = new Bundle() };
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -34,8 +34,7 @@ namespace TabsApp.Fragments
 
         public static Fragment2 NewInstance()
         {
-            var fragment = new Fragment2 { Arguments = new Bundle() };
-            return fragment;
+            return new Fragment2 { Arguments = new Bundle() };
         }
 
         public class MyWebViewClient : WebViewClient

@@ -44,8 +44,7 @@ namespace TabsApp.Fragments
 
         public static Fragment3 NewInstance()
         {
-            var fragment = new Fragment3 { Arguments = new Bundle() };
-            return fragment;
+            return new Fragment3 { Arguments = new Bundle() };
         }
 
         public class MyWebViewClient : WebViewClient
