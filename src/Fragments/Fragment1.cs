@@ -119,7 +119,7 @@ namespace TabsApp.Fragments
                         result = streamReader.ReadToEnd();
                     }
 
-                    if ((int)response.StatusCode == 200)
+                    if (response.StatusCode == HttpStatusCode.OK)
                     {
                         // Takes 36 characters starting 9 after the start of "UserId", so for
                         // "UserId":"<id>" the id starts just past the quote and colon. If "UserId"
@@ -142,8 +142,6 @@ namespace TabsApp.Fragments
                     // network.
                     if (webex.Status.Equals(WebExceptionStatus.ProtocolError) && webex.Response != null)
                     {
-                        HttpStatusCode status = ((HttpWebResponse)webex.Response).StatusCode;
-
                         strError = "Incorrect Username and Password";
                         return false;
                     }
