@@ -49,7 +49,7 @@ namespace TabsApp
                 // Reset first so a later article opened from the news list gets the normal back
                 // behaviour.
                 isNotification = false;
-                if ((Settings.UserID == ""))
+                if (Settings.UserID == "")
                 {
                     StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(MainActivity)));
                 }

@@ -49,7 +49,7 @@ namespace TabsApp
                     var value = Intent.Extras.GetString(key);
                     Log.Debug(TAG, "Key: {0} Value: {1}", key, value);
                     // Only the "url" key is used for routing; every other extra is only logged.
-                    if (key.ToString() == "url")
+                    if (key == "url")
                     {
                         url = value;
                     }
@@ -59,7 +59,7 @@ namespace TabsApp
                 if(url == "" || !IsPortalUrl(url))
                 {
                     // An empty UserID means no stored login.
-                    if ((Settings.UserID == "")) {
+                    if (Settings.UserID == "") {
                         StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(MainActivity)));
                     } else {
                         StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(LoggedinActivity)));
@@ -74,7 +74,7 @@ namespace TabsApp
                     StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(NewsArticleActivity)));
                 }
             } else {
-                if ((Settings.UserID == "")) {
+                if (Settings.UserID == "") {
                     StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(MainActivity)));
                 } else {
                     StartActivity(new Android.Content.Intent(Android.App.Application.Context, typeof(LoggedinActivity)));

@@ -6,7 +6,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Android.Content;
 using Android.Support.V4.Widget;
 
 namespace TabsApp.Fragments
